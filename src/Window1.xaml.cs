@@ -12,6 +12,8 @@ namespace WPFRowDragDrop
 {
     public partial class Window1 : Window
     {
+        private int draggedIndex;
+
         public Window1()
         {
             this.InitializeComponent();
@@ -48,6 +50,8 @@ namespace WPFRowDragDrop
                 if (row != null)
                 {
                     int index = items.IndexOf((Person)row.DataContext);
+                    int oldIndex = items.IndexOf(payloadPerson);
+                    this.draggedIndex = index <= oldIndex ? oldIndex + 1 : oldIndex;
                     items.Insert(index, payloadPerson);
                 }
             }           
@@ -87,7 +91,7 @@ namespace WPFRowDragDrop
                 {
                     if (items.Contains(selectedItem))
                     {
-                        items.Remove(selectedItem);
+                        items.RemoveAt(this.draggedIndex);
                     }
                 }
             }
