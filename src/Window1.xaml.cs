@@ -114,9 +114,9 @@ namespace WPFRowDragDrop
        }
         }
 
-        private GridViewRow GetRowFromHitTest(UIElement subTree, Point intesectionPoint)
+        private GridViewRow GetRowFromHitTest(UIElement subTree, Point intersectionPoint)
         {
-            HitTestResult hitTestResults = VisualTreeHelper.HitTest(subTree, intesectionPoint);
+            HitTestResult hitTestResults = VisualTreeHelper.HitTest(subTree, intersectionPoint);
             if (hitTestResults != null && hitTestResults.VisualHit != null)
             {
                 return ((UIElement)hitTestResults.VisualHit).ParentOfType<GridViewRow>();
