@@ -119,7 +119,7 @@ namespace WPFRowDragDrop
             HitTestResult hitTestResults = VisualTreeHelper.HitTest(subTree, intersectionPoint);
             if (hitTestResults != null && hitTestResults.VisualHit != null)
             {
-                return ((UIElement)hitTestResults.VisualHit).ParentOfType<GridViewRow>();
+                return hitTestResults.VisualHit.ParentOfType<GridViewRow>();
             }
             return null;
         }
